@@ -22,7 +22,7 @@ public class ImageTransformService
 		if (originalImage == null) return null;
 
 		// Sharpen runs before blur here, which is the reverse of ImageProcessor.ApplyAdjustments.
-		using var imgSharp = MainForm.ToImageSharp(originalImage);
+		using var imgSharp = ImageProcessor.ToImageSharp(originalImage);
 		imgSharp.Mutate(x =>
 		{
 			x.Brightness(brightness);
@@ -33,7 +33,7 @@ public class ImageTransformService
 			if (blur > 0) x.GaussianBlur(blur);
 		});
 
-		var newBitmap = MainForm.ToBitmap(imgSharp);
+		var newBitmap = ImageProcessor.ToBitmap(imgSharp);
 		// Unlike ImageProcessor.ApplyGamma, this version does not dispose src, so the intermediate
 		// bitmap from ToBitmap is left for the caller or the GC.
 		newBitmap = ApplyGamma(newBitmap, gamma);

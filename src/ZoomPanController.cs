@@ -18,13 +18,9 @@ namespace ZoomixImageViewer
 
             Zoom = 1.0f;
 
-            float imageWidth = image.Width;
-            float imageHeight = image.Height;
-
-            // Offsets here are measured from the top-left corner, unlike ZoomAt and Clamp, which
-            // treat them as centre-relative.
-            OffsetX = (viewport.Width - imageWidth) / 2f;
-            OffsetY = (viewport.Height - imageHeight) / 2f;
+            // Offsets are centre-relative, as in ZoomAt and Clamp, so 0 centres the image.
+            OffsetX = 0f;
+            OffsetY = 0f;
         }
 
         public void Fit(Size clientSize, Bitmap originalImage)

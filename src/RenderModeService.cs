@@ -3,6 +3,7 @@ using System.Drawing.Imaging;
 
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Processing;
+using SixLabors.ImageSharp.Processing.Processors.Transforms;
 
 namespace ZoomixImageViewer;
 
@@ -125,44 +126,9 @@ public class RenderModeService
 
         image.Mutate(x =>
         {
-            // Any value other than the four Lanczos options performs no resize; only the
-            // sharpening below is applied.
-            switch (image_sharp_henkanmode)
-            {
-                case ImageSharp_HokanMode.Lanczos3:
-
-                    x.Resize(
-                        w,
-                        h,
-                        KnownResamplers.Lanczos3);
-
-                    break;
-
-                case ImageSharp_HokanMode.Lanczos2:
-                    x.Resize(
-                        w,
-                        h,
-                        KnownResamplers.Lanczos2);
-
-                    break;
-
-                case ImageSharp_HokanMode.Lanczos5:
-                    x.Resize(
-                        w,
-                        h,
-                        KnownResamplers.Lanczos5);
-
-                    break;
-
-                case ImageSharp_HokanMode.Lanczos8:
-                    x.Resize(
-                        w,
-                        h,
-                        KnownResamplers.Lanczos8);
-
-                    break;
-            }
-            // Sharpening runs after the resize in every case, including when no resize happened.
+            // Each choice is named after the KnownResamplers property that it resizes with.
+            x.Resize(w, h, (IResampler)typeof(KnownResamplers).GetProperty(image_sharp_henkanmode.ToString()).GetValue(null));
+            // Sharpening runs after the resize in every case.
             x.GaussianSharpen();
         });
 

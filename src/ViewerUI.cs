@@ -743,7 +743,7 @@ namespace ZoomixImageViewer
 
             // Resets every slider to the default it was created with in CreateBottomPanel. If a
             // default changes there, it has to change here too. Setting Value does not raise
-            // Scroll, so the value labels keep showing the old numbers.
+            // Scroll, so the value labels are set from SliderValueLabels.
             BtnFlat.Click += (s, e) =>
             {
                 //TrackBar
@@ -754,6 +754,8 @@ namespace ZoomixImageViewer
                 TbHue.Value = 0;
                 TbSharpen.Value = 0;
                 TbBlur.Value = 0;
+                foreach (var pair in SliderValueLabels)
+                    pair.Value.Text = pair.Key.Value.ToString();
                 // Applies the neutral preset once after all seven values are set, rather than once
                 // per slider.
                 form.ApplyPreset("ノーマル");

@@ -11,6 +11,8 @@ internal static class TestFiles
 {
     public static string NewFolder()
     {
+        // Awaits inside the form then go on without a running message loop.
+        WindowsFormsSynchronizationContext.AutoInstall = false;
         string folder = Path.Combine(Path.GetTempPath(), "zoomix-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         sql_class.db_path = Path.Combine(folder, "test.db");

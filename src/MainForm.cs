@@ -126,7 +126,15 @@ public class MainForm : Form
             lastMouse = e.Location;
             Invalidate();
         }
-        viewerUI.BottomPanel.Visible = e.Y >= ClientSize.Height - viewerUI.BottomPanel.Height;
+        bool overPanel = e.Y >= ClientSize.Height - viewerUI.BottomPanel.Height;
+        if (!overPanel && viewerUI.BottomPanel.Visible)
+        {
+            // The wheel goes to the focused control, so the window takes the focus back from the
+            // panel's buttons and sliders.
+            ActiveControl = null;
+            Focus();
+        }
+        viewerUI.BottomPanel.Visible = overPanel;
     }
 
     protected override void OnMouseUp(MouseEventArgs e)

@@ -57,7 +57,7 @@ public class AIProcessor
             }
             catch (Win32Exception e)
             {
-                throw new InvalidOperationException($"{tool} が見つかりません: {e.Message}", e);
+                throw new InvalidOperationException($"{tool} が見つかりません", e);
             }
             using (process)
             {

@@ -224,7 +224,7 @@ public class MainForm : Form
     {
         try
         {
-            currentFilePath = path;
+            // LoadImage sets currentFilePath once the file has been read as an image.
             LoadImage(path);
             FitImage();
             UpdateInfoUI();

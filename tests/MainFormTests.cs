@@ -42,6 +42,7 @@ public class MainFormTests
         // Neither a file that is no image nor a folder without images changes what is shown.
         form.OpenImage(note);
         form.OpenFolderList(empty);
+        Assert.Equal(a, form.currentFilePath);
         Assert.Equal("a.png  40 x 20", form.viewerUI.LblInfo.Text);
         Assert.Equal("1 / 3", form.viewerUI.LblCount.Text);
     }

@@ -214,6 +214,9 @@ public class MainForm : Form
         originalImage = image;
         editedImage = (Bitmap)image.Clone();
         shownName = name;
+        // Until the render mode's result is there (or if the mode fails), the plain image is shown.
+        displayedImage?.Dispose();
+        displayedImage = (Bitmap)image.Clone();
         _ = ApplyRenderModeAsync();
     }
 

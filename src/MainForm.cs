@@ -131,7 +131,6 @@ public class MainForm : Form
         {
             // The wheel goes to the focused control, so the window takes the focus back from the
             // panel's buttons and sliders.
-            ActiveControl = null;
             Focus();
         }
         viewerUI.BottomPanel.Visible = overPanel;

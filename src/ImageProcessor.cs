@@ -170,7 +170,8 @@ public static class ImageProcessor
 		using var ms = new MemoryStream();
 		img.SaveAsBmp(ms);
 		ms.Position = 0;
-		return new Bitmap(ms);
+		using var decoded = new Bitmap(ms);
+		return new Bitmap(decoded);
 	}
 
 	private static byte Clamp(double v)

@@ -33,10 +33,10 @@ public class ImageTransformService
 			if (blur > 0) x.GaussianBlur(blur);
 		});
 
-		var newBitmap = ImageProcessor.ToBitmap(imgSharp);
+		using var adjusted = ImageProcessor.ToBitmap(imgSharp);
 		// Unlike ImageProcessor.ApplyGamma, this version does not dispose src, so the intermediate
-		// bitmap from ToBitmap is left for the caller or the GC.
-		newBitmap = ApplyGamma(newBitmap, gamma);
+		// bitmap from ToBitmap is disposed here.
+		var newBitmap = ApplyGamma(adjusted, gamma);
 		return newBitmap;
 	}
 

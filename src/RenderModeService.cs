@@ -138,9 +138,10 @@ public class RenderModeService
 
         output.Position = 0;
 
-        // The output stream is disposed when this method returns, but the Bitmap built from it
-        // stays with the caller.
-        return new Bitmap(output);
+        // The Bitmap is copied out of the decoded one, so it does not depend on the stream that is
+        // disposed when this method returns.
+        using var decoded = new Bitmap(output);
+        return new Bitmap(decoded);
     }
 
 

@@ -282,15 +282,24 @@ public class MainForm : Form
     private void ShowItem(int index)
     {
         img_index = index;
-        if (list_type == "ZIP")
+        try
         {
-            using var zip = new ZipArchive(File.OpenRead(zip_path!));
-            using var stream = zip.GetEntry(img_list[index])!.Open();
-            SetImage(ReadBitmap(stream), img_list[index]);
+            if (list_type == "ZIP")
+            {
+                using var zip = new ZipArchive(File.OpenRead(zip_path!));
+                using var stream = zip.GetEntry(img_list[index])!.Open();
+                SetImage(ReadBitmap(stream), img_list[index]);
+            }
+            else
+            {
+                LoadImage(img_list[index]);
+            }
         }
-        else
+        catch (Exception e)
         {
-            LoadImage(img_list[index]);
+            // A damaged entry keeps the shown image; the next step moves on past it.
+            MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return;
         }
         FitImage();
         Invalidate();

@@ -73,19 +73,19 @@ namespace ZoomixImageViewer
                 {
                     try
                     {
-                        // The current path is set before loading, then the view is fitted, the
-                        // info refreshed and the window repainted. Finally the image list is
-                        // rebuilt around this file.
-                        form.currentFilePath = path;
+                        // The current path is set once the file has loaded, then the view is
+                        // fitted, the info refreshed and the window repainted. Finally the image
+                        // list is rebuilt around this file.
                         form.LoadImage(path);
+                        form.currentFilePath = path;
                         form.FitImage();
                         form.UpdateInfoUI();
                         form.Invalidate();
                         form.start_list_update(path);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                          
+                        MessageBox.Show(form, ex.Message, form.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 };
 
@@ -777,7 +777,8 @@ namespace ZoomixImageViewer
             info.Controls.Add(BtnPrev);
             info.Controls.Add(BtnNext);
             // BtnFlat was already added to the flow panel. Adding it here reparents it, because a
-            // control has only one parent, so it ends up in the info panel at (0,0).
+            // control has only one parent, so it ends up in the info panel at the place the flow
+            // panel gave it, after the Blur slider.
             info.Controls.Add(BtnFlat);
 
 

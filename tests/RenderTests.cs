@@ -56,6 +56,13 @@ public class RenderTests
         await form.ApplyRenderModeAsync();
         Assert.Equal(160, form.displayedImage!.Width);
         Assert.Equal(40, form.originalImage!.Width);
+
+        // A render that ends after the next image is shown does not replace it.
+        var stale = form.ApplyRenderModeAsync();
+        form.renderMode = ZoomRenderMode.Normal;
+        form.OpenImage(TestFiles.Png(folder, "b.png", Color.Blue, 30, 15));
+        await stale;
+        Assert.Equal(30, form.displayedImage!.Width);
     }
 
     [Fact]

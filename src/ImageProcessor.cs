@@ -45,10 +45,10 @@ public static class ImageProcessor
 
 	public static Bitmap ApplyAdjustments(Bitmap original, float brightness, float contrast, float gamma, float saturation, float hue, float sharpen, float blur)
 	{
-		using var imgSharp = new MemoryStream();
-		original.Save(imgSharp, ImageFormat.Png);
-		imgSharp.Position = 0;
-		using var image = SixLabors.ImageSharp.Image.Load(imgSharp);
+		using var input = new MemoryStream();
+		original.Save(input, ImageFormat.Png);
+		input.Position = 0;
+		using var image = SixLabors.ImageSharp.Image.Load(input);
 		image.Mutate(x =>
 		{
 			x.Brightness(brightness);

@@ -56,14 +56,14 @@ public class ImageRenderer
 		if (showStatusText)
 		{
 			using var font = new Font("Segoe UI", 16);
-			string modeTex = $"Mode: {renderMode}  Zoom: {zoom:F2}x ";
-			var textSize = g.MeasureString(modeTex, font);
+			string modeText = $"Mode: {renderMode}  Zoom: {zoom:F2}x ";
+			var textSize = g.MeasureString(modeText, font);
 
 			// The text is right-aligned with a 20-pixel margin from the top-right corner.
 			float tx = clientSize.Width - textSize.Width - 20;
 			float ty = 20;
 
-			g.DrawString(modeTex, font, Brushes.White, tx, ty);
+			g.DrawString(modeText, font, Brushes.White, tx, ty);
 		}
 	}
 }

@@ -220,12 +220,12 @@ namespace ZoomixImageViewer
 
 
             // --- エフェクトプリセットメニュー ---
-            var presetMenuanimae = new ToolStripMenuItem("加工プリセット(アニメ絵)");
-            presetMenuanimae.DropDownItems.Add("深夜アニメ2006", null, async (s, e) => form.ApplyPreset("深夜アニメ2006"));
-            presetMenuanimae.DropDownItems.Add("退廃アニメOVA", null, async (s, e) => form.ApplyPreset("退廃アニメOVA"));
-            presetMenuanimae.DropDownItems.Add("CRTゲーム", null, async (s, e) => form.ApplyPreset("CRTゲーム"));
-            presetMenuanimae.DropDownItems.Add("アニメ", null, async (s, e) => form.ApplyPreset("アニメ"));
-            ViewerMenu.Items.Add(presetMenuanimae);
+            var animePresetMenu = new ToolStripMenuItem("加工プリセット(アニメ絵)");
+            animePresetMenu.DropDownItems.Add("深夜アニメ2006", null, async (s, e) => form.ApplyPreset("深夜アニメ2006"));
+            animePresetMenu.DropDownItems.Add("退廃アニメOVA", null, async (s, e) => form.ApplyPreset("退廃アニメOVA"));
+            animePresetMenu.DropDownItems.Add("CRTゲーム", null, async (s, e) => form.ApplyPreset("CRTゲーム"));
+            animePresetMenu.DropDownItems.Add("アニメ", null, async (s, e) => form.ApplyPreset("アニメ"));
+            ViewerMenu.Items.Add(animePresetMenu);
 
 
 

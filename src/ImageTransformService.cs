@@ -36,8 +36,7 @@ public class ImageTransformService
 		using var adjusted = ImageProcessor.ToBitmap(imgSharp);
 		// Unlike ImageProcessor.ApplyGamma, this version does not dispose src, so the intermediate
 		// bitmap from ToBitmap is disposed here.
-		var newBitmap = ApplyGamma(adjusted, gamma);
-		return newBitmap;
+		return ApplyGamma(adjusted, gamma);
 	}
 
 	public System.Drawing.Bitmap Rotate(System.Drawing.Bitmap src, RotateFlipType type)

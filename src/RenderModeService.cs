@@ -82,20 +82,18 @@ public class RenderModeService
     {
         // The processor receives its own clone, so editedImage is left untouched whatever the
         // processor does with the bitmap.
-        Bitmap result = await aiProcessor.RunUpscaleAsync(
+        return await aiProcessor.RunUpscaleAsync(
             (Bitmap)editedImage.Clone(),
             currentImagePath);
-        return result;
     }
 
     private async Task<Bitmap> ApplyWaifu2xAsync(
         Bitmap editedImage,
         string currentImagePath)
     {
-        Bitmap result = await aiProcessor.RunWaifu2xAsync(
+        return await aiProcessor.RunWaifu2xAsync(
             (Bitmap)editedImage.Clone(),
             currentImagePath);
-        return result;
     }
 
     /// <summary>

@@ -592,7 +592,7 @@ namespace ZoomixImageViewer
                 Minimum = 0,
                 Maximum = 0,
                 Value = 0,
-                Width = (int)(form.ClientSize.Width * 0.7),
+                Width = baseX,
                 Location = new Point(0, 25),
                 TickStyle = TickStyle.None
             };

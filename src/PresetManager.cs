@@ -93,8 +93,8 @@ public class PresetManager
 
     /// <summary>
     /// Several presets set Brightness, Contrast and Saturation at both levels, sometimes to the
-    /// same value. Whether those values stack depends on the code that applies them, so change both
-    /// levels together to keep a look stable.
+    /// same value. ImageProcessor.ApplyPreset applies the film stage and then the general values, so
+    /// they stack; change both levels together to keep a look stable.
     /// </summary>
     public PresetManager()
     {

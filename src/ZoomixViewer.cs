@@ -22,7 +22,8 @@ namespace ZoomixImageViewer
     public enum NormalHokanMode
     {
         /// <summary>
-        /// Combines two methods in one choice; the shown code does not say when each one applies.
+        /// Combines two methods in one choice: ImageRenderer uses nearest while dragging and bicubic
+        /// otherwise.
         /// </summary>
         Nearest_Bicubic = 0,
         Nearest = 1,

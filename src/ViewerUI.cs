@@ -507,7 +507,7 @@ namespace ZoomixImageViewer
 
 
 
-            var flatButtons = new FlowLayoutPanel
+            var sliderPanel = new FlowLayoutPanel
             {
                 Dock = DockStyle.Top,
                 Height = 90,
@@ -532,16 +532,16 @@ namespace ZoomixImageViewer
 
             // Each slider sits inside its own panel (label header plus bar), so it is the parent
             // panel that is added to the flow panel, not the TrackBar.
-            flatButtons.Controls.Add(TbBrightness.Parent);
-            flatButtons.Controls.Add(TbContrast.Parent);
-            flatButtons.Controls.Add(TbGamma.Parent);
-            flatButtons.Controls.Add(TbSaturation.Parent);
-            flatButtons.Controls.Add(TbHue.Parent);
-            flatButtons.Controls.Add(TbSharpen.Parent);
-            flatButtons.Controls.Add(TbBlur.Parent);
-            flatButtons.Controls.Add(BtnFlat);
+            sliderPanel.Controls.Add(TbBrightness.Parent);
+            sliderPanel.Controls.Add(TbContrast.Parent);
+            sliderPanel.Controls.Add(TbGamma.Parent);
+            sliderPanel.Controls.Add(TbSaturation.Parent);
+            sliderPanel.Controls.Add(TbHue.Parent);
+            sliderPanel.Controls.Add(TbSharpen.Parent);
+            sliderPanel.Controls.Add(TbBlur.Parent);
+            sliderPanel.Controls.Add(BtnFlat);
 
-            BottomPanel.Controls.Add(flatButtons);
+            BottomPanel.Controls.Add(sliderPanel);
             form.Controls.Add(BottomPanel);
             // Brought to the front so the panel draws over the image area of the form rather than
             // under it.

@@ -73,11 +73,10 @@ namespace ZoomixImageViewer
                 {
                     try
                     {
-                        // The current path is set once the file has loaded, then the view is
-                        // fitted, the info refreshed and the window repainted. Finally the image
+                        // LoadImage sets the current path once the file has loaded, then the view
+                        // is fitted, the info refreshed and the window repainted. Finally the image
                         // list is rebuilt around this file.
                         form.LoadImage(path);
-                        form.currentFilePath = path;
                         form.FitImage();
                         form.UpdateInfoUI();
                         form.Invalidate();

@@ -172,6 +172,14 @@ public class MainForm : Form
         }
     }
 
+    /// <summary>
+    /// The message box in which a failed load, render or effect tells its error.
+    /// </summary>
+    public void ShowError(Exception e)
+    {
+        MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+    }
+
     public void ShowInfoText()
     {
         showInfoText = true;
@@ -298,7 +306,7 @@ public class MainForm : Form
         catch (Exception e)
         {
             // A damaged entry keeps the shown image; the next step moves on past it.
-            MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            ShowError(e);
             return;
         }
         FitImage();
@@ -432,7 +440,7 @@ public class MainForm : Form
         }
         catch (Exception e)
         {
-            MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            ShowError(e);
         }
     }
 
@@ -473,7 +481,7 @@ public class MainForm : Form
         }
         catch (Exception e)
         {
-            MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            ShowError(e);
             return;
         }
         await SetEditedAsync(result);

@@ -84,7 +84,7 @@ namespace ZoomixImageViewer
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(form, ex.Message, form.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        form.ShowError(ex);
                     }
                 };
 

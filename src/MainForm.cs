@@ -427,7 +427,7 @@ public class MainForm : Form
         try
         {
             var source = editedImage;
-            var result = await renderModeService.ApplyRenderModeAsync(renderMode, editedImage, originalImage, currentFilePath, zoomPan.Zoom, image_sharp_henkanmode);
+            var result = await renderModeService.ApplyRenderModeAsync(renderMode, source, originalImage, currentFilePath, zoomPan.Zoom, image_sharp_henkanmode);
             if (source != editedImage)
             {
                 // A newer image or edit has started its own render; this result is for the old one.
